@@ -7,7 +7,6 @@ using Hue_Demo_PCL.Lib.Abstract;
 using GalaSoft.MvvmLight.Command;
 using Hue_Demo_PCL.ViewModels;
 using Hue_Demo_PCL.Models;
-using Windows.UI.Popups;
 using Windows.Storage;
 using Windows.UI.Xaml;
 
@@ -33,9 +32,9 @@ namespace Hue_Demo_Phone.ViewModels
             {
                 IsWorking = true;
                 var registrationStatus = await SetUser(UserName, true);
-                // An empty string from SetUser means the bridge refused the registration; any
+                // SetUser reports a refused registration by an answer containing "Error:"; any
                 // other value is what gets saved as the user name.
-                if (registrationStatus != "")
+                if (!registrationStatus.Contains("Error:"))
                 {
                     // The user name is persisted before the lights are fetched, so a restart can
                     // restore the registration even if fetching fails.

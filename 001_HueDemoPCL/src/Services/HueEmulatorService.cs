@@ -31,7 +31,8 @@ namespace Hue_Demo_PCL.Services
 			light.Green = 0;
 			light.Blue = 0;
 
-			hueLightTable = HueAzureService.MobileService.GetTable<AMSHueLight>();
+			MobileService = HueAzureService.MobileService;
+			hueLightTable = MobileService.GetTable<AMSHueLight>();
 		}
 
 		/// <summary>
@@ -59,8 +60,8 @@ namespace Hue_Demo_PCL.Services
 		public async Task<HueLight> GetLight(int index)
 		{
 			IMobileServiceTable<AMSHueLight> _lightsTable = MobileService.GetTable<AMSHueLight>();
-			// The query runs on the server; results come back ordered by Id ascending.
-			List<AMSHueLight> AllItems = await _lightsTable.Where(light => light.Index == index).OrderBy(l => l.Id).ToListAsync();
+			// The query runs on the server; results come back newest first.
+			List<AMSHueLight> AllItems = await _lightsTable.Where(light => light.Index == index).OrderByDescending(l => l.Id).ToListAsync();
 			// Throws InvalidOperationException when no row exists for this index.
 			AMSHueLight singleItem = AllItems.First();
 			// Maps the table row back to the shared model so callers never see the storage type.

@@ -40,12 +40,10 @@ namespace Hue_Demo_PCL.Services
         {
             HttpClient httpclient = new HttpClient();
             Uri u = new Uri(string.Format("http://{0}/api/{1}", bridgeIP, userName));
-            // The request sits outside the try, so a network failure throws to the caller instead
-            // of returning false.
-            var response = await httpclient.GetAsync(u);
             string result = "";
             try
             {
+                var response = await httpclient.GetAsync(u);
                 result = await response.Content.ReadAsStringAsync();
                 // Any body longer than five characters counts as reachable, including an error
                 // reply; only an empty or very short body gives false.
@@ -63,8 +61,8 @@ namespace Hue_Demo_PCL.Services
         // Setup a new user
         public async Task<string> SetupUser(string savedUser, bool isNew)
         {
-            // The stored user is set before any request so later calls, and the devicetype of a
-            // new registration, use it.
+            // The stored user is set before any request so the devicetype of a new registration,
+            // and later calls unless the bridge accepts a new user, use it.
             userName = savedUser;
             returnedUser = savedUser;
             if(isNew)
@@ -99,6 +97,8 @@ namespace Hue_Demo_PCL.Services
                     var success = item["success"];
                     var username = success["username"];
                     verifiedUser = username.ToString();
+                    // Later calls go out under the user the bridge has just accepted.
+                    userName = verifiedUser;
 
 
                     return verifiedUser;

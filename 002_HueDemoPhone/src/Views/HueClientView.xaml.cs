@@ -19,6 +19,7 @@ namespace Hue_Demo_Phone.Views
             InitializeComponent();
 
             DataContext = App.HueClientVM;
+            _viewModel.PropertyChanged += HueClientVM_PropertyChanged;
         }
 
         private void HueClientVM_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -95,7 +95,7 @@ namespace HueBridge
             string[] path = uri.AbsolutePath.Trim('/').Split('/');
             string resource = "/" + string.Join("/", path.Skip(2));
             if (path.Length == 1 && method == "POST")
-                return Register();
+                return Register(JObject.Parse(body));
             if (path.Length < 2 || !_users.Contains(path[1]))
                 return Error(1, resource, "unauthorized user");
             if (path.Length == 2 && method == "GET")
@@ -114,8 +114,10 @@ namespace HueBridge
             return Error(3, resource, "resource, " + resource + ", not available");
         }
 
-        JToken Register()
+        JToken Register(JObject request)
         {
+            if (string.IsNullOrEmpty((string)request["devicetype"]))
+                return Error(7, "", "invalid value, " + request["devicetype"] + ", for parameter, devicetype");
             if ((DateTime.UtcNow - _linkPressed).TotalSeconds > 30)
                 return Error(101, "", "link button not pressed");
             string user = Guid.NewGuid().ToString("N");

@@ -73,10 +73,7 @@ namespace Hue_Demo_PCL.Models
         }
 
         private string _colorMode;
-        /// <summary>
-        /// The key stays as written; readers of this payload look up this exact name.
-        /// </summary>
-        [DataMember(Name = "hs")]
+        [DataMember(Name = "colormode")]
         public string ColorMode
         {
             get { return _colorMode; }

@@ -61,8 +61,8 @@ namespace Hue_Demo_PCL.Services
         // Setup a new user
         public async Task<string> SetupUser(string savedUser, bool isNew)
         {
-            // The stored user is set before any request so the devicetype of a new registration,
-            // and later calls unless the bridge accepts a new user, use it.
+            // The stored user is set before any request so a new registration asks for it, and
+            // later calls use it unless the bridge accepts a new user.
             userName = savedUser;
             returnedUser = savedUser;
             if(isNew)
@@ -76,9 +76,8 @@ namespace Hue_Demo_PCL.Services
             try
             {
                 HttpClient httpclient = new HttpClient();
-                // The devicetype field is filled from userName, so whatever user was stored last
-                // is sent as the device type.
-                var newDeveloper = new { devicetype = userName, username = "DemoProject" };
+                // The app registers as device type "DemoProject" under the stored user name.
+                var newDeveloper = new { devicetype = "DemoProject", username = userName };
                 string json = JsonConvert.SerializeObject(newDeveloper);
                 var response = await httpclient.PostAsync(string.Format("http://{0}/api", bridgeIP), new StringContent(json));
                 string result = "";

@@ -1,10 +1,10 @@
-extern alias vm003;
+extern alias phoneViewModels;
 
 using Hue_Demo_PCL.ViewModels;
 using System.IO;
 using System.Threading.Tasks;
 using Xunit;
-using ClientViewModel = vm003::Hue_Demo_Phone.ViewModels.HueClientViewModel;
+using ClientViewModel = phoneViewModels::Hue_Demo_Phone.ViewModels.HueClientViewModel;
 
 namespace HueDemo.Tests
 {

@@ -56,47 +56,13 @@ namespace Hue_Demo_PCL.ViewModels
         }
 
         #region Handle Property Change Events
-        private System.ComponentModel.PropertyChangedEventHandler PropertyChangedEvent1;
-
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                System.ComponentModel.PropertyChangedEventHandler handler2;
-                System.ComponentModel.PropertyChangedEventHandler handler = this.PropertyChangedEvent1;
-                // Lock-free subscribe: retries until no other thread swapped the handler list
-                // between the read and the exchange, so concurrent subscriptions are never lost.
-                do
-                {
-                    handler2 = handler;
-                    System.ComponentModel.PropertyChangedEventHandler handler3 =
-                        (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(handler2, value);
-                    handler =
-                        System.Threading.Interlocked.CompareExchange(ref this.PropertyChangedEvent1, handler3, handler2);
-                } while (handler != handler2);
-            }
-            remove
-            {
-                System.ComponentModel.PropertyChangedEventHandler handler2;
-                System.ComponentModel.PropertyChangedEventHandler handler = this.PropertyChangedEvent1;
-                // Same retry loop for unsubscribing, so a concurrent add or remove is not
-                // overwritten.
-                do
-                {
-                    handler2 = handler;
-                    System.ComponentModel.PropertyChangedEventHandler handler3 =
-                        (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(handler2, value);
-                    handler =
-                        System.Threading.Interlocked.CompareExchange(ref this.PropertyChangedEvent1, handler3, handler2);
-                } while (handler != handler2);
-            }
-        }
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged(string propertyName)
         {
             // Copies the handler first so an unsubscribe on another thread between the null check
             // and the call cannot invoke null.
-            System.ComponentModel.PropertyChangedEventHandler handler = this.PropertyChangedEvent1;
+            System.ComponentModel.PropertyChangedEventHandler handler = this.PropertyChanged;
             if (handler != null)
                 handler(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }

@@ -87,7 +87,7 @@ namespace Hue_Demo_Phone.ViewModels
             {
                 IsUserRegistered = true;
                 // Passing false reuses the stored name instead of registering a new user.
-                string userStatus = await SetUser(UserName, false);
+                await SetUser(UserName, false);
                 GetLights.Execute(null);
             }
             // The animation view model shares this instance's service so cycling talks to the same
@@ -130,11 +130,9 @@ namespace Hue_Demo_Phone.ViewModels
                 using (Stream inputStream = await userNameFile.OpenStreamForReadAsync())
                 {
                     DataContractSerializer _serializer = new DataContractSerializer(typeof(string));
-                    string userName = "";
-                    userName = (string)_serializer.ReadObject(inputStream);
                     // Setting UserName here is a side effect the startup path relies on before
                     // SetUser is called.
-                    UserName = userName;
+                    UserName = (string)_serializer.ReadObject(inputStream);
                     return (true);
 
                 }
@@ -168,8 +166,7 @@ namespace Hue_Demo_Phone.ViewModels
                 using (Stream inputStream = await hueBridgeInfoFile.OpenStreamForReadAsync())
                 {
                     DataContractSerializer _serializer = new DataContractSerializer(typeof(HueSettings));
-                    HueSettings ipBridgeInfo = null;
-                    ipBridgeInfo = (HueSettings)_serializer.ReadObject(inputStream);
+                    HueSettings ipBridgeInfo = (HueSettings)_serializer.ReadObject(inputStream);
                     return ipBridgeInfo;
 
                 }

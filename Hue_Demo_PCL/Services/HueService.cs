@@ -150,15 +150,13 @@ namespace Hue_Demo_PCL.Services
                 return "No light index defined";
 
             HttpClient httpclient = new HttpClient();
-            string url = "";
-            url = string.Format("http://{0}/api/{1}/lights/{2}/state", bridgeIP, userName, hl.Index);
+            string url = string.Format("http://{0}/api/{1}/lights/{2}/state", bridgeIP, userName, hl.Index);
             string responseValue = "";
 
             try
             {
                 var response = await httpclient.PutAsync(url, new StringContent(json));
-                string result = await response.Content.ReadAsStringAsync();
-                responseValue = result;
+                responseValue = await response.Content.ReadAsStringAsync();
             }
             catch (Exception ex)
             {
@@ -171,8 +169,7 @@ namespace Hue_Demo_PCL.Services
         public async Task<HueLight> GetLight(int index)
         {
             HttpClient httpclient = new HttpClient();
-            string url = "";
-            url = string.Format("http://{0}/api/{1}/lights/{2}", bridgeIP, userName, index);
+            string url = string.Format("http://{0}/api/{1}/lights/{2}", bridgeIP, userName, index);
             var response = await httpclient.GetAsync(url);
             string result = "";
 

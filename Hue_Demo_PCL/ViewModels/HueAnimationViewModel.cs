@@ -43,14 +43,13 @@ namespace Hue_Demo_PCL.ViewModels
         }
 
         public async Task UpdateLight(HueLight hl) {
-            string resp;
             if (hl != null) {
                 // Must run before SetLight so the service receives the recalculated values.
                 hl.UpdateHueSat();
                 // Built through the parameterless constructor, the service stays null and the
                 // light is only recalculated, not sent.
                 if (this._hueService!= null) {
-                  resp =  await this._hueService.SetLight(hl);
+                  await this._hueService.SetLight(hl);
                 }
             }
         }

@@ -141,7 +141,7 @@ namespace Hue_Demo_Phone.ViewModels
                 using (var stream = (await file.OpenStreamForReadAsync()))
                 {
                     var serializer = new DataContractSerializer(typeof(HueSettings));
-                    var ipBridgeInfo = (HueSettings)serializer.ReadObject(stream) ?? null;
+                    var ipBridgeInfo = (HueSettings)serializer.ReadObject(stream);
                     return ipBridgeInfo;
                 }
             }

@@ -19,9 +19,9 @@ namespace Hue_Demo_PCL.ViewModels
 
         bool _isAnimating = false;
         #endregion
-        public HueAnimationViewModel(HueService _hs) {
+        public HueAnimationViewModel(HueService hueService) {
 
-            _hueService = _hs;
+            _hueService = hueService;
         }
 
         public ObservableCollection<HueKeyFrame> HueAnimation
